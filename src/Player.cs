@@ -58,7 +58,7 @@ public class Player : MonoBehaviour
         }
         AudioClip clip = Resources.Load(name) as AudioClip;
         AudioSource.PlayClipAtPoint(clip, position);
-        sdelay = delay;
+        if (delay > 0) sdelay = delay;
     }
     // Start is called before the first frame update
     void Start()
