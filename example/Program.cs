@@ -54,9 +54,8 @@ public static class Level
     }
 
     /// <summary>Kept out of the running scene; Instantiate puts copies into it.</summary>
-    public static GameObject Prefab(GameObject g, int frames)
+    public static GameObject Prefab(GameObject g)
     {
-        g.AddComponent<Euthanise>().frames = frames;
         Engine.scene.Remove(g);
         return g;
     }
@@ -71,11 +70,12 @@ public static class Level
             ("player_walk", 0.5f, "Walking", true), ("player_idle", 1f, (string)null, false)
         };
         Player player = p.AddComponent<Player>();
-        player.pow = Prefab(Thing("pow", 0, 0), 10);
-        GameObject scraps = Thing("scraps", 0, 0, 0.5f, 0.5f);
-        Body(scraps);
-        scraps.AddComponent<Junk>();
-        player.scraps = Prefab(scraps, 50);
+        player.pow = Prefab(Thing("pow", 0, 0));
+        player.pow.AddComponent<Euthanise>().frames = 10;
+        player.scraps = Prefab(Thing("scraps", 0, 0, 0.5f, 0.5f));
+        Body(player.scraps);
+        player.scraps.AddComponent<Junk>();
+        player.scraps.AddComponent<Euthanise>().frames = 50;
         player.gem = new Sprite();
         player.music = new GameObject("music").AddComponent<AudioSource>();
         player.othermusic = new GameObject("othermusic").AddComponent<AudioSource>();
@@ -104,9 +104,8 @@ public static class Level
         second.speed = 2;
         Solid("loose wall", 34, 1.5f, 1, 3).layer = 8;
         Block("trap", 42).gameObject.layer = 10;
-        GameObject gem = Box("gem", 0, 0, 0.5f, 0.5f, true);
+        GameObject gem = Prefab(Box("gem", 0, 0, 0.5f, 0.5f, true));
         gem.layer = 9;
-        Engine.scene.Remove(gem);
         Block("gem block", 48, gem);
         Block("spider", 56).gameObject.AddComponent<EnemySpider>();
         Solid("ceiling", 66, 6.5f, 3, 1);
@@ -115,10 +114,9 @@ public static class Level
         Block("tank", 74).gameObject.AddComponent<Tanknemy>();
         Solid("pen", 78, 1, 1, 2);
         Box("music trigger", 84, 0.6f, 1, 1, true).AddComponent<AudioSource>().gameObject.AddComponent<MusicTrigger>();
-        GameObject disaster = new GameObject("catastrophe");
+        GameObject disaster = Prefab(new GameObject("catastrophe"));
         disaster.AddComponent<CircleCollider2D>().isTrigger = true;
         disaster.AddComponent<Catastrophe>();
-        Engine.scene.Remove(disaster);
         Block("odd block", 90, disaster);
     }
 

@@ -105,8 +105,7 @@ public class GameTests
     [Fact]
     public void ThirdPunchAtHpTwoDestroysABlockThatDropsItsSpawnOrFliesTwiceAsHardAndFallsThrough()
     {
-        GameObject gem = Level.Box("gem", 0, 0);
-        Engine.scene.Remove(gem);
+        GameObject gem = Level.Prefab(Level.Box("gem", 0, 0));
         Destrictible plain = Level.Block("plain", 0), spawner = Level.Block("spawner", 5, gem), trap = Level.Block("trap", 10);
         spawner.gameObject.AddComponent<Tanknemy>();
         trap.gameObject.layer = 10;

@@ -142,10 +142,9 @@ namespace UnityEngine
     /// <summary>The speakers: each sound is one printed line.</summary>
     public class AudioSource : Component
     {
-        public AudioClip clip;
         public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; Console.WriteLine("sound: play " + (clip ? clip.name : name)); }
-        public void Stop() { isPlaying = false; Console.WriteLine("sound: stop " + (clip ? clip.name : name)); }
+        public void Play() { isPlaying = true; Console.WriteLine("sound: play " + name); }
+        public void Stop() { isPlaying = false; Console.WriteLine("sound: stop " + name); }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) =>
             Console.WriteLine($"sound: play {(clip ? clip.name : "nothing")} at {position}");
     }
