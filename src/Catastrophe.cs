@@ -27,7 +27,7 @@ public class Catastrophe : MonoBehaviour
     {
         if(other.tag == "Level")
         {
-            // Once any level piece is hit, the camera switches to its zoomed-out view for good.
+            // Once any level piece is hit, the camera switches to its zoomed-out view until a restart.
             on = true;
             other.GetComponent<Rigidbody2D>().isKinematic = false;
             other.GetComponent<Rigidbody2D>().AddTorque(Random.Range(-10f, 10f));

@@ -47,7 +47,7 @@ public class Destrictible : MonoBehaviour
     {
         hp -= power;
         hit = 10;
-        if(hp < 0)
+        if(hp < 0 && hp + power >= 0)
         {
             Player.Sfx("destroy", transform.position);
             if(spawn)

@@ -27,6 +27,7 @@ public class Player : MonoBehaviour
     public int fistPower = 1;
     int punchdelay = 1;
     bool justJumped;
+    bool jump, restart;
 
     public int gems;
 
@@ -68,14 +69,21 @@ public class Player : MonoBehaviour
         sprite = GetComponent<SpriteRenderer>();
     }
 
+    void Update()
+    {
+        // Presses are kept for the next physics step, as a frame may run none or several.
+        jump |= Input.GetKeyDown(KeyCode.Z);
+        restart |= Input.GetKeyDown(KeyCode.R);
+    }
+
     // Update is called once per frame
     void FixedUpdate()
     {
         // Counts down each physics step; throttled sounds play again once it is not positive.
         sdelay--;
-        if (Input.GetKeyDown(KeyCode.R))
+        if (restart)
         {
-
+            Catastrophe.on = restart = false;
             SceneManager.LoadScene(0);
         }
         // Static copy of facing for Junk; true means facing left.
@@ -206,13 +214,13 @@ public class Player : MonoBehaviour
             animator.SetBool("OnGround", false);
         }
 
-        // GetKeyDown inside FixedUpdate can miss presses that fall between physics steps.
-        if(Input.GetKeyDown(KeyCode.Z) && animator.GetBool("OnGround"))
+        if(jump && animator.GetBool("OnGround"))
         {
             body.AddForce(new Vector2(0, jumpForce), ForceMode2D.Impulse);
             animator.SetBool("OnGround", false);
             Sfx("jump", transform.position, 20);
         }
+        jump = false;
 
         string[] mask = new string[1];
         mask[0] = "Gem";

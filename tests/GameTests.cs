@@ -64,11 +64,11 @@ public class GameTests
     {
         Player p = Standing();
         var animator = p.GetComponent<Animator>();
-        Hold(1, KeyCode.Z);
+        Hold(2, KeyCode.Z);
         float lift = p.GetComponent<Rigidbody2D>().velocity.y;
         Assert.True(lift > 10 && !animator.GetBool("OnGround"));
         Hold(1);
-        Hold(1, KeyCode.Z);
+        Hold(2, KeyCode.Z);
         Assert.True(p.GetComponent<Rigidbody2D>().velocity.y < lift);
         Heard();
         for (int i = 0; i < 400 && !animator.GetBool("OnGround"); i++) Engine.Frame();
@@ -109,12 +109,12 @@ public class GameTests
         Destrictible plain = Level.Block("plain", 0), spawner = Level.Block("spawner", 5, gem), trap = Level.Block("trap", 10);
         spawner.gameObject.AddComponent<Tanknemy>();
         trap.gameObject.layer = 10;
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < 4; i++)
             foreach (Destrictible d in new[] { plain, spawner, trap }) d.Punch(false, 8, 1);
         Assert.Equal(3, Regex.Matches(Heard(), "play destroy").Count);
-        Assert.Equal((32f, 24f, 0f), (plain.GetComponent<Rigidbody2D>().velocity.y, spawner.GetComponent<Rigidbody2D>().velocity.y, trap.GetComponent<Rigidbody2D>().velocity.y));
+        Assert.Equal((40f, 32f, 0f), (plain.GetComponent<Rigidbody2D>().velocity.y, spawner.GetComponent<Rigidbody2D>().velocity.y, trap.GetComponent<Rigidbody2D>().velocity.y));
         Engine.Frame();
-        Assert.True(InScene("gem(Clone)") && plain.GetComponent<Collider2D>().isTrigger);
+        Assert.True(Engine.scene.Count(g => g.name == "gem(Clone)") == 1 && plain.GetComponent<Collider2D>().isTrigger);
         Assert.Null(spawner.GetComponent<Enemy>());
     }
 
@@ -180,8 +180,9 @@ public class GameTests
         Engine.Run(2);
         Player first = Level.player;
         first.transform.position = new Vector3(30, -50, 0);
-        Hold(2, KeyCode.R);
-        Assert.False(first);
+        Catastrophe.on = true;
+        Hold(3, KeyCode.R);
+        Assert.False(first || Catastrophe.on);
         Assert.Equal(3, Level.player.transform.position.x, 1);
     }
 
