@@ -88,7 +88,6 @@ public class Player : MonoBehaviour
         }
         // Static copy of facing for Junk; true means facing left.
         flip = sprite.flipX;
-        float vert = Input.GetAxis("Vertical");
         float move = 0;
         powdelay--;
         if (animator.GetCurrentAnimatorStateInfo(0).IsName("player_jump"))
@@ -222,16 +221,14 @@ public class Player : MonoBehaviour
         }
         jump = false;
 
-        string[] mask = new string[1];
-        mask[0] = "Gem";
         Collider2D[] cols =
-            Physics2D.OverlapCircleAll(transform.position, 0.5f, LayerMask.GetMask(mask));
+            Physics2D.OverlapCircleAll(transform.position, 0.5f, LayerMask.GetMask("Gem"));
 
         // Each gem overlapping half a unit around the player counts once and is removed.
-        foreach(Collider2D cold in cols)
+        foreach(Collider2D col in cols)
         {
             gems++;
-            Destroy(cold.gameObject);
+            Destroy(col.gameObject);
             Sfx("gem", transform.position, 2);
         }
         msgdelay--;
@@ -259,9 +256,9 @@ public class Player : MonoBehaviour
         {
             animator.SetBool("OnGround", true);
         }
-        if(animator.GetBool("Punching")&& col.gameObject.gameObject.GetComponent<Destrictible>())
+        if(animator.GetBool("Punching")&& col.gameObject.GetComponent<Destrictible>())
         {
-            col.gameObject.gameObject.GetComponent<Destrictible>().Punch(sprite.flipX, punchPushForce + Random.Range(-punchPushForce * 0.1f, punchPushForce * 0.1f), fistPower);
+            col.gameObject.GetComponent<Destrictible>().Punch(sprite.flipX, punchPushForce + Random.Range(-punchPushForce * 0.1f, punchPushForce * 0.1f), fistPower);
         }
 
     }

@@ -42,7 +42,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
         public readonly Transform transform;
-        public GameObject gameObject => this;
 
         public GameObject(string name)
         {
@@ -166,8 +165,6 @@ namespace UnityEngine
         internal static HashSet<KeyCode> last = new HashSet<KeyCode>();
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !last.Contains(key);
-        public static float GetAxis(string axisName) =>
-            axisName != "Vertical" ? 0 : (GetKey(KeyCode.UpArrow) ? 1 : 0) - (GetKey(KeyCode.DownArrow) ? 1 : 0);
     }
 }
 

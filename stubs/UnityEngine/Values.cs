@@ -92,7 +92,7 @@ namespace UnityEngine
         public static void Log(object message) => Console.WriteLine(message);
     }
 
-    public enum KeyCode { LeftArrow, RightArrow, UpArrow, DownArrow, R, X, Z }
+    public enum KeyCode { LeftArrow, RightArrow, R, X, Z }
     public enum ForceMode2D { Impulse }
     public enum ScaleMode { ScaleToFit }
 }
